@@ -1,0 +1,21 @@
+namespace Talberia
+{
+  public class AuthorizationAccess : IImpersonationContext
+  {
+    public string RemoteHost { get; set; } = string.Empty;
+    public string Domain { get; set; } = string.Empty;
+    public string Username { get; set; } = string.Empty;
+    public string Password { get; set; } = string.Empty;
+
+    public LogonType LogonType { get; set; } = LogonType.NewCredentials;
+    public LogonProvider LogonProvider { get; set; } = LogonProvider.WinNT50;
+
+    public bool Authenticate { get; set; }
+
+    public override string ToString()
+    {
+      // The output includes the password in plain text.
+      return Username + ":" + Password + "@" + RemoteHost + "." + Domain;
+    }
+  }
+}

@@ -1,0 +1,119 @@
+using System;
+namespace Talberia
+{
+  /// <summary>
+  /// Clock that follows a server's UTC time by adding elapsed local ticks to the last received
+  /// server time.
+  /// </summary>
+  public static class InternalDateTime
+  {
+    private static long _internalTickTime = 0;
+    private static readonly object _updateLocker = new object();
+
+    public static DateTime UtcServerDateTime { get; private set; } = DateTime.MinValue;
+
+    public static bool IsRemote
+    {
+      get
+      {
+        // DateTime.MinValue marks that no server time has been received.
+        return !UtcServerDateTime.Equals(DateTime.MinValue);
+      }
+    }
+
+    /// <summary>
+    /// Atualizar informações de data e hora 
+    /// </summary>
+    /// <param name="utcServerDateTime">data utc enviada pela origem</param>
+    public static void Update(DateTime utcServerDateTime)
+    {
+      lock (_updateLocker)
+      {
+        _internalTickTime = GetTickCount();
+        UtcServerDateTime = utcServerDateTime;
+      }
+    }
+
+    /// <summary>
+    /// Obter a quantidade de tempo sem ajustes.
+    /// </summary>
+    /// <returns></returns>
+    private static long GetDeltaTickTime()
+    {
+      return GetDeltaTickCount(_internalTickTime);
+    }
+
+    public static long GetDeltaTickCount(long tickRef)
+    {
+      long delta = GetTickCount() - tickRef;
+
+      if (delta < 0)
+      {
+        // Environment.TickCount wraps to negative after about 24.9 days; adding 2^32-1 maps it
+        // back onto an unsigned range so the delta stays positive across the wrap.
+        delta = 4294967295 + delta;
+      }
+
+      return delta;
+    }
+
+    public static long GetTickCount()
+    {
+      long value = Environment.TickCount;
+
+      if (value < 0)
+      {
+        value = 4294967295 + value;
+      }
+
+      return value;
+    }
+
+    /// <summary>
+    /// Obter hora local com suporte a unidade de tempo de servidor remoto atrelado a hora local.
+    /// </summary>
+    public static System.DateTime Now
+    {
+      get
+      {
+        return UtcNow.ToLocalTime();
+      }
+    }
+
+    /// <summary>
+    /// Obter hora local com suporte a unidade de tempo de servidor remoto atrelado a hora local.
+    /// </summary>
+    public static System.DateTime Today
+    {
+      get
+      {
+        var now = UtcNow;
+        now = now.ToLocalTime();
+        return now.Date;
+      }
+    }
+
+    /// <summary>
+    /// Obter hora atual com suporte a unidade de tempo de servidor remoto atrelado a hora local.
+    /// </summary>
+    public static System.DateTime UtcNow
+    {
+      get
+      {
+        // A tick count of exactly 0 at Update is taken as never updated and falls back to the
+        // local clock.
+        if (_internalTickTime == 0)
+        {
+          return System.DateTime.UtcNow;
+        }
+        else
+        {
+          long deltaTick = GetDeltaTickTime();
+          // Drift is bounded only by how often Update is called; the elapsed time comes from the
+          // local tick counter.
+          return UtcServerDateTime.AddMilliseconds(deltaTick);
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace Talberia.Serialization
+{
+	/// <summary>
+	/// Chooses how objects are saved, either as readable XML markup or as compact binary output.
+	/// </summary>
+	public enum SerializationType
+	{
+		Xml,
+
+		Binary
+	}
+}
