@@ -14,6 +14,15 @@ namespace Talberia
         WinNT50 = 3
     }
 
+    /// <summary>
+    /// Values are passed as the logon type argument of the Win32 LogonUser call, so they must
+    /// keep these numbers.
+    /// </summary>
+    public enum LogonType
+    {
+        NewCredentials = 9
+    }
+
     public interface IImpersonationContext
     {
         string Domain { get; }
