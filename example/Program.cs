@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
-using Talberia;
 using Talberia.TagManagement;
 using Talberia.Utils;
 
