@@ -26,9 +26,9 @@ namespace Talberia
     /// </summary>
     public static bool IsPrimitiveType(this Type type, bool checkNullable)
     {
-      if (checkNullable && (Nullable.GetUnderlyingType(type) != null))
+      if (checkNullable)
       {
-        type = Nullable.GetUnderlyingType(type);
+        type = Nullable.GetUnderlyingType(type) ?? type;
       }
 
       return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) ||
