@@ -166,7 +166,7 @@ namespace Talberia
 
                 translatedNewProperty.SetValue(target, newInstance, null);
                 
-                DataMapper.MapElement(mapProp.PropertyType, sourceValue, newInstance, suppressExceptions, convertStringNullToEmpty, ignoreList, mapping);
+                DataMapper.Map(mapProp.PropertyType, sourceValue, newInstance, suppressExceptions, convertStringNullToEmpty, mapping, ignoreList);
               }
             }
             else

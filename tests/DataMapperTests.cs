@@ -15,6 +15,7 @@ namespace Talberia.Tests
     public string Nome { get; set; }
     public string Segredo { get; set; }
     public Endereco Endereco { get; set; }
+    public List<Endereco> Enderecos { get; set; }
     [Browsable(false)] public int Interno { get; set; }
   }
 
@@ -27,6 +28,7 @@ namespace Talberia.Tests
     public string Name { get; set; }
     public string Segredo { get; set; }
     public Endereco Endereco { get; set; }
+    public List<Endereco> Enderecos { get; set; }
     public int Interno { get; set; }
   }
 
@@ -36,7 +38,7 @@ namespace Talberia.Tests
   {
     private static Pedido NovoPedido(int numero)
     {
-      return new Pedido { Numero = numero, Total = 9.5m, Quantidade = 3, Nome = "Ana", Segredo = "x", Endereco = new Endereco { Rua = "Rua A" }, Interno = 7 };
+      return new Pedido { Numero = numero, Total = 9.5m, Quantidade = 3, Nome = "Ana", Segredo = "x", Endereco = new Endereco { Rua = "Rua A" }, Enderecos = new List<Endereco> { new Endereco { Rua = "Rua B" } }, Interno = 7 };
     }
 
     [Fact]
@@ -55,6 +57,7 @@ namespace Talberia.Tests
       Assert.Null(dto.Segredo);
       Assert.NotSame(pedido.Endereco, dto.Endereco);
       Assert.Equal("Rua A", dto.Endereco.Rua);
+      Assert.Equal("Rua B", Assert.Single(dto.Enderecos).Rua);
       Assert.Equal(0, dto.Interno);
     }
 
