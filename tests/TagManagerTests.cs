@@ -44,6 +44,7 @@ namespace Talberia.Tests
     public void NullInstanceFillsEmptyAndARejectedFormatFallsBack()
     {
       Assert.Equal("[]", Convert("[{cliente.Nome}]"));
+      Assert.Equal("[]", Convert("[{cliente.Nome}]", new Cliente()));
       Assert.Equal("42", Convert("{pedido.Numero@Z}"));
     }
   }

@@ -84,6 +84,13 @@ namespace Talberia.TagManagement
         if ((info.DeclaringType == classInfo.InstanceType) && (info.Name == tag))
         {
           object value = info.GetValue(classInfo.Instance, null);
+
+          // A null value fills the tag with an empty string, as an object without an instance does.
+          if (value == null)
+          {
+            return mensagem;
+          }
+
           // An example is DateTime's ToString("dd/MM/yyyy") for the tag
           // "{pedido.Data@dd/MM/yyyy}".
           var toStringMethod = info.PropertyType.GetMethod("ToString", new[] { typeof(string) });
