@@ -164,14 +164,13 @@ namespace Talberia
 
     public override int ReadByte()
     {
-      if ((BytesToRead > 0) && ((BytesToRead - this.Position) <= 0))
+      if ((BytesToRead > 0) && ((BytesToRead - _position) <= 0))
       {
         return -1;
       }
 
-      // Checks the inner stream's current position before it is moved back to this stream's
-      // offset, so the end test reflects where the inner stream was left.
-      if (_innerStream.CanSeek && (_innerStream.Position == _innerStream.Length))
+      // The end test uses this stream's own offset, not where another user left the inner stream.
+      if (_innerStream.CanSeek && ((_startInnerPosition + _position) >= _innerStream.Length))
       {
         return -1;
       }

@@ -38,6 +38,33 @@ namespace Talberia.Tests
       Assert.Equal(10, reader.Read(new byte[64], 0, 64));
       Assert.Equal(0, reader.Read(new byte[64], 0, 64));
     }
+
+    private class SemSeek : MemoryStream
+    {
+      public SemSeek(byte[] data) : base(data) { }
+      public override bool CanSeek { get { return false; } }
+    }
+
+    [Fact]
+    public void ReadByteStopsAtTheLimitOfANonSeekableStream()
+    {
+      var reader = new ChunkStreamReader(new SemSeek(new byte[] { 7, 8, 9 }), 2);
+
+      Assert.Equal(7, reader.ReadByte());
+      Assert.Equal(8, reader.ReadByte());
+      Assert.Equal(-1, reader.ReadByte());
+    }
+
+    [Fact]
+    public void ReadByteIgnoresWhereAnotherUserLeftTheInnerStream()
+    {
+      var inner = new MemoryStream(new byte[] { 1, 2, 3 });
+      var reader = new ChunkStreamReader(inner);
+
+      Assert.Equal(1, reader.ReadByte());
+      inner.Position = inner.Length;
+      Assert.Equal(2, reader.ReadByte());
+    }
   }
 
   public class ClockTests
