@@ -49,12 +49,16 @@ namespace Talberia.Tests
     public void BytesToReadLimitsTheIncrementalHash()
     {
       var md5 = MD5.Create();
-      HashUtil.ComputeMD5FromStream(md5, new MemoryStream(Encoding.ASCII.GetBytes("abcdef")), 3);
+      var stream = new MemoryStream(Encoding.ASCII.GetBytes("abcdef"));
+      HashUtil.ComputeMD5FromStream(md5, stream, 3);
       Assert.Equal(Md5Hex, HashUtil.ConvertHashBytesToString(HashUtil.ComputeMD5FromStreamResult(md5)));
+      Assert.Equal(3, stream.Position);
 
       var sha = SHA256.Create();
-      HashUtil.ComputeHashFromStream(sha, new MemoryStream(Encoding.ASCII.GetBytes("abcdef")), 3);
+      stream = new MemoryStream(Encoding.ASCII.GetBytes("abcdef"));
+      HashUtil.ComputeHashFromStream(sha, stream, 3);
       Assert.Equal(Sha256Hex, HashUtil.ConvertHashBytesToString(HashUtil.ComputeHashFromStreamResult(sha)));
+      Assert.Equal(3, stream.Position);
     }
 
     [Fact]

@@ -225,12 +225,10 @@ namespace Talberia.Utils
 			if (bytesToRead > 0)
 				blockSize = (int)Math.Min (buffer.Length, (bytesToRead - totalBytesRead));
 
-			var bs = new BufferedStream (stream);
-
 			// Reading starts at the stream's current position; this overload does not rewind.
 			// Callers must position the stream and then call ComputeMD5FromStreamResult to finish
-			// the hash.
-			while ((read = bs.Read (buffer, 0, blockSize)) > 0) {
+			// the hash. The stream is read directly, so it is left just past the bytes hashed.
+			while ((read = stream.Read (buffer, 0, blockSize)) > 0) {
 
 				md5.TransformBlock (buffer, 0, read, null, 0);
 
@@ -396,11 +394,9 @@ namespace Talberia.Utils
 			if (bytesToRead > 0)
 				blockSize = (int)Math.Min (buffer.Length, (bytesToRead - totalBytesRead));
 
-			var bs = new BufferedStream (stream);
-
 			// Same limit rule as the MD5 overload: bytesToRead of zero or less reads to the end,
-			// and reading starts from the current position.
-			while ((read = bs.Read (buffer, 0, blockSize)) > 0) {
+			// and reading starts from the current position with no read-ahead past the limit.
+			while ((read = stream.Read (buffer, 0, blockSize)) > 0) {
 				hash.TransformBlock (buffer, 0, read, null, 0);
 
 				totalBytesRead += read;
