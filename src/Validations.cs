@@ -166,8 +166,8 @@ namespace Talberia
         return true;
       }
 
-      // The pattern has no anchors, so any string containing an address-like part passes.
-      return Regex.Match(email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*").Success;
+      // The pattern is anchored, so the whole text must be one address.
+      return Regex.Match(email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$").Success;
     }
 
     public static bool IntegerValid(string text)

@@ -126,6 +126,7 @@ namespace Talberia.Tests
     {
       Assert.True(Validations.EmailValid("ana.souza@empresa.com.br"));
       Assert.False(Validations.EmailValid("ana.souza"));
+      Assert.False(Validations.EmailValid("ana souza@empresa.com"));
       Assert.True(Validations.EmailValid(string.Empty));
       Assert.True(Validations.IntegerValid("0123"));
       Assert.False(Validations.IntegerValid("12a"));
