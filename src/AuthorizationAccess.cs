@@ -14,8 +14,8 @@ namespace Talberia
 
     public override string ToString()
     {
-      // The output includes the password in plain text.
-      return Username + ":" + Password + "@" + RemoteHost + "." + Domain;
+      // The password is left out, so the text is safe to log.
+      return Username + "@" + RemoteHost + "." + Domain;
     }
   }
 }

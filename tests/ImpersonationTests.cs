@@ -54,6 +54,12 @@ namespace Talberia.Tests
     }
 
     [Fact]
+    public void ToStringLeavesThePasswordOut()
+    {
+      Assert.DoesNotContain("senha", Access().ToString());
+    }
+
+    [Fact]
     public void EnterTwiceLeaveOnceAndDisposeTwice()
     {
       var context = new ImpersonationContext(null, "usuario", "senha");
