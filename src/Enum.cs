@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,9 +15,10 @@ namespace Talberia
   /// </summary>
   public static class EnumKeyValue
   {
-    private static Dictionary<Type, Dictionary<string, Enum>> _enumKeys = new Dictionary<Type, Dictionary<string, Enum>>();
-    private static Dictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>> _enumKeyValues = new Dictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>>();
-    private static Dictionary<Type, EnumCollection> _typeKeyValues = new Dictionary<Type, EnumCollection>();
+    // Concurrent dictionaries, as the lookups read them outside the lock that CreateInstance writes under.
+    private static IDictionary<Type, Dictionary<string, Enum>> _enumKeys = new ConcurrentDictionary<Type, Dictionary<string, Enum>>();
+    private static IDictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>> _enumKeyValues = new ConcurrentDictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>>();
+    private static IDictionary<Type, EnumCollection> _typeKeyValues = new ConcurrentDictionary<Type, EnumCollection>();
 
     /// <summary>
     /// Builds and caches three lookups for one enum type: key to value, value to key/text pair, and
