@@ -35,9 +35,9 @@ namespace Talberia
       int maskMatch = 0;
       for (int maskIndex = 0; maskIndex < mask.Length; maskIndex++)
       {
-        // Literal mask chars after the last consumed input char are not output, so a partial
-        // render never ends in a trailing separator.
-        if (maskMatch >= unmaskedText.Length)
+        // In a partial render, literal mask chars after the last consumed input char are not
+        // output, so it never ends in a trailing separator; a full render keeps them.
+        if (renderPartialMask && (maskMatch >= unmaskedText.Length))
         {
           break;
         }
