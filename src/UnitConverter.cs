@@ -25,11 +25,10 @@ namespace Talberia
 
     public static string FormatBytes(double bytes, string format)
     {
-      // The check runs outside the lock, so two threads can both rebuild the table; each build
-      // fills a new object, so the results are equal.
-      if (_unidadesVolume == null)
+      // The check runs inside the lock, so no caller reads the table before it is filled.
+      lock (_lockVolumne)
       {
-        lock (_lockVolumne)
+        if (_unidadesVolume == null)
         {
           _unidadesVolume = new CustomDictionary<long, string>();
           // Keys must stay in ascending order: Format picks the last unit whose key is below the
@@ -53,9 +52,9 @@ namespace Talberia
 
     public static string FormatMilliseconds(double milliseconds, string format)
     {
-      if (_unidadesTempo == null)
+      lock (_lockTempo)
       {
-        lock (_lockTempo)
+        if (_unidadesTempo == null)
         {
           _unidadesTempo = new CustomDictionary<long, string>();
           _unidadesTempo.Add(0, "ms");
@@ -76,9 +75,9 @@ namespace Talberia
 
     public static string FormatMeters(double meters, string format)
     {
-      if (_unidadesMetros == null)
+      lock (_lockMetros)
       {
-        lock (_lockMetros)
+        if (_unidadesMetros == null)
         {
           _unidadesMetros = new CustomDictionary<long, string>();
           _unidadesMetros.Add(0, "m");
