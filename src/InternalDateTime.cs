@@ -108,10 +108,14 @@ namespace Talberia
         }
         else
         {
-          long deltaTick = GetDeltaTickTime();
-          // Drift is bounded only by how often Update is called; the elapsed time comes from the
-          // local tick counter.
-          return UtcServerDateTime.AddMilliseconds(deltaTick);
+          // Read under Update's lock, so the tick base and the server time come from one update.
+          lock (_updateLocker)
+          {
+            long deltaTick = GetDeltaTickTime();
+            // Drift is bounded only by how often Update is called; the elapsed time comes from the
+            // local tick counter.
+            return UtcServerDateTime.AddMilliseconds(deltaTick);
+          }
         }
       }
     }
