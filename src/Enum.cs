@@ -15,7 +15,8 @@ namespace Talberia
   /// </summary>
   public static class EnumKeyValue
   {
-    // Concurrent dictionaries, as the lookups read them outside the lock that CreateInstance writes under.
+    // Concurrent dictionaries, as the lookups read them outside the lock that CreateInstance
+    // writes under.
     private static IDictionary<Type, Dictionary<string, Enum>> _enumKeys = new ConcurrentDictionary<Type, Dictionary<string, Enum>>();
     private static IDictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>> _enumKeyValues = new ConcurrentDictionary<Type, Dictionary<Enum, KeyValuePair<string, string>>>();
     private static IDictionary<Type, EnumCollection> _typeKeyValues = new ConcurrentDictionary<Type, EnumCollection>();

@@ -85,7 +85,8 @@ namespace Talberia.TagManagement
         {
           object value = info.GetValue(classInfo.Instance, null);
 
-          // A null value fills the tag with an empty string, as an object without an instance does.
+          // A null value fills the tag with an empty string, as an object without an instance
+          // does.
           if (value == null)
           {
             return mensagem;
