@@ -71,11 +71,11 @@ namespace Talberia
         // the remaining 800 is returned.
         if (BytesToRead > 0)
         {
-          var lenght = _innerStream.Length - _startInnerPosition;
+          var length = _innerStream.Length - _startInnerPosition;
 
-          if (lenght < BytesToRead)
+          if (length < BytesToRead)
           {
-            return lenght;
+            return length;
           }
           else
           {
@@ -180,14 +180,14 @@ namespace Talberia
         _innerStream.Position = _startInnerPosition + _position;
       }
 
-      var toRetrun = new byte[1];
+      var toReturn = new byte[1];
 
-      if (Read(toRetrun, 0, 1) == 0)
+      if (Read(toReturn, 0, 1) == 0)
       {
         return -1;
       }
 
-      return toRetrun[0];
+      return toReturn[0];
     }
 
     public override long Seek(long offset, SeekOrigin origin)

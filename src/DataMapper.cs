@@ -60,9 +60,9 @@ namespace Talberia
         }
 
         var targetType = target.GetType();
-        var targetProp = targetType.GetArrayElementType();
+        var targetElementType = targetType.GetArrayElementType();
 
-        if (targetProp == null)
+        if (targetElementType == null)
         {
           throw new Exception(string.Format("Não foi possivel identificar o elemento da IList informada na classe de destino '{0}'", targetType.FullName));
         }
@@ -70,7 +70,7 @@ namespace Talberia
         for (var i = 0; i < sourceIList.Count; i++)
         {
           var sourceValue = sourceIList[i];
-          var newTargetValue = Activator.CreateInstance(targetProp);
+          var newTargetValue = Activator.CreateInstance(targetElementType);
 
           // Fixed-size targets such as arrays are written by index, so they must already be at
           // least as long as the source list.
@@ -102,9 +102,9 @@ namespace Talberia
     /// </summary>
     protected static void MapElement(Type sourcePropertiesType, object source, object target, bool suppressExceptions, bool convertStringNullToEmpty, List<string> ignoreList, PropertyMappingcollection mapping = null)
     {
-      var objs = DataMapper.GetSourceProperties(sourcePropertiesType);
+      var sourceProperties = DataMapper.GetSourceProperties(sourcePropertiesType);
 
-      foreach (var mapProp in objs)
+      foreach (var mapProp in sourceProperties)
       {
         var propertyName = mapProp.Name;
 
@@ -151,7 +151,7 @@ namespace Talberia
               continue;
             }
 
-            var hasSetMethod = translatedNewProperty.GetSetMethod(true);
+            var setMethod = translatedNewProperty.GetSetMethod(true);
 
             // A non-primitive target property always gets a fresh instance from the parameterless
             // constructor, replacing any existing object; a null source value leaves the target
@@ -171,7 +171,7 @@ namespace Talberia
             }
             else
             {
-              if (hasSetMethod != null)
+              if (setMethod != null)
               {
                 var sourceValue = translatedOriginProperty.GetValue(source, null);
 
@@ -204,17 +204,17 @@ namespace Talberia
     /// </summary>
     private static PropertyInfo[] GetSourceProperties(Type sourceType)
     {
-      var toRetutn = new List<PropertyInfo>();
+      var toReturn = new List<PropertyInfo>();
 
       foreach (PropertyDescriptor prop in TypeDescriptor.GetProperties(sourceType))
       {
         if (prop.IsBrowsable)
         {
-          toRetutn.Add(sourceType.GetProperty(prop.Name));
+          toReturn.Add(sourceType.GetProperty(prop.Name));
         }
       }
 
-      return toRetutn.ToArray();
+      return toReturn.ToArray();
     }
   }
 }

@@ -9,7 +9,7 @@ namespace Talberia
   public static class UnitConverter
   {
 
-    static Object _lockVolumne = new Object();
+    static Object _lockVolume = new Object();
     static CustomDictionary<long, string> _unidadesVolume = null;
 
     static Object _lockTempo = new Object();
@@ -26,7 +26,7 @@ namespace Talberia
     public static string FormatBytes(double bytes, string format)
     {
       // The check runs inside the lock, so no caller reads the table before it is filled.
-      lock (_lockVolumne)
+      lock (_lockVolume)
       {
         if (_unidadesVolume == null)
         {

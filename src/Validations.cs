@@ -17,10 +17,10 @@ namespace Talberia
 
       if (cnpj.Length == 14)
       {
-        char unicode = cnpj[0];
+        char unicoDigito = cnpj[0];
 
         // Strings of one repeated digit pass the checksum, so they are rejected first.
-        if (cnpj.Split(unicode).Length - 1 == cnpj.Length)
+        if (cnpj.Split(unicoDigito).Length - 1 == cnpj.Length)
         {
           return false;
         }

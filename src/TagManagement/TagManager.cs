@@ -13,9 +13,9 @@ namespace Talberia.TagManagement
       string modelo = text.ToString();
       // A tag must start with letters and may contain only these characters, so a tag with other
       // characters is left in the text unchanged.
-      string titulo = @"{[a-zA-Z]*[0-9a-zA-Z /:.@#\-_$]*}";
+      string padraoDaTag = @"{[a-zA-Z]*[0-9a-zA-Z /:.@#\-_$]*}";
 
-      MatchCollection matches = Regex.Matches(modelo, titulo);
+      MatchCollection matches = Regex.Matches(modelo, padraoDaTag);
       if (matches.Count == 0)
       {
         return;
