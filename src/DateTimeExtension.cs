@@ -9,7 +9,7 @@ namespace Talberia
     /// </summary>
     public static DateTime TruncateMilliseconds(this DateTime dateTime, int precision = 0 )
     {
-      return dateTime.AddTicks(-dateTime.Ticks % (10000000 / (long)Math.Pow(10, precision)));
+      return dateTime.AddTicks(-dateTime.Ticks % (TimeSpan.TicksPerSecond / (long)Math.Pow(10, precision)));
     }
   }
 }

@@ -51,7 +51,7 @@ namespace Talberia
       {
         // Environment.TickCount wraps to negative after about 24.9 days; adding 2^32-1 maps it
         // back onto an unsigned range so the delta stays positive across the wrap.
-        delta = 4294967295 + delta;
+        delta = uint.MaxValue + delta;
       }
 
       return delta;
@@ -63,7 +63,7 @@ namespace Talberia
 
       if (value < 0)
       {
-        value = 4294967295 + value;
+        value = uint.MaxValue + value;
       }
 
       return value;
