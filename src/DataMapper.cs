@@ -13,12 +13,12 @@ namespace Talberia
   {
     public static void Map(object source, object target)
     {
-      DataMapper.Map(source.GetType(), source, target, false, true, (PropertyMappingcollection) null);
+      DataMapper.Map(source.GetType(), source, target, false, true, null);
     }
 
     public static void Map(object source, object target, params string[] ignoreList)
     {
-      DataMapper.Map(source.GetType(), source, target, false, true, (PropertyMappingcollection) null, ignoreList);
+      DataMapper.Map(source.GetType(), source, target, false, true, null, ignoreList);
     }
 
     public static void Map(object source, object target, PropertyMappingcollection mapping = null, params string[] ignoreList)
@@ -28,7 +28,7 @@ namespace Talberia
 
     public static void Map(Type objectReferenceType, object source, object target, bool suppressExceptions, bool convertStringNullToEmpty = true, PropertyMappingcollection mapping = null, params string[] ignoreArgs)
     {
-      List<string> ignoreList = new List<string>((IEnumerable<string>) ignoreArgs);
+      List<string> ignoreList = new List<string>(ignoreArgs);
       DataMapper.Map(objectReferenceType, source, target, suppressExceptions, convertStringNullToEmpty, mapping, ignoreList);
     }
 

@@ -87,9 +87,7 @@ namespace Talberia
     {
       get
       {
-        var now = UtcNow;
-        now = now.ToLocalTime();
-        return now.Date;
+        return UtcNow.ToLocalTime().Date;
       }
     }
 

@@ -96,7 +96,7 @@ namespace Talberia.TagManagement
           // "{pedido.Data@dd/MM/yyyy}".
           var toStringMethod = info.PropertyType.GetMethod("ToString", new[] { typeof(string) });
 
-          if (toStringMethod != (MethodInfo)null)
+          if (toStringMethod != null)
           {
             try
             {
@@ -138,11 +138,11 @@ namespace Talberia.TagManagement
 
   public class TagManagerException : Exception
   {
-    public TagManagerException(string message) : base(message) { ; }
+    public TagManagerException(string message) : base(message) { }
   }
 
   public class TagManagerFormatException : Exception
   {
-    public TagManagerFormatException(string message) : base(message) { ; }
+    public TagManagerFormatException(string message) : base(message) { }
   }
 }
