@@ -1,6 +1,3 @@
-using System.Xml.Serialization;
-using System.Runtime.Serialization.Formatters.Binary;
-
 namespace Talberia.Serialization
 {
 	/// <summary>

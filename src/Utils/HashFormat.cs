@@ -1,6 +1,3 @@
-using System.Security.Cryptography;
-using System.Runtime.Serialization.Formatters.Binary;
-
 namespace Talberia.Utils
 {
 	/// <summary>
